@@ -1,0 +1,6 @@
+namespace RtspPlayer
+{
+    public partial class App : System.Windows.Application
+    {
+    }
+}
