@@ -20,7 +20,7 @@ namespace RtspPlayer
         {
             try
             {
-                LibVLCSharp.Shared.Core.Initialize(null);
+                Core.Initialize();
                 
                 _libVLC = new LibVLC();
                 _mediaPlayer = new MediaPlayer(_libVLC);
